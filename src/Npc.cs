@@ -227,6 +227,9 @@ public class Npc : MonoBehaviour
         sender.transform.Rotate(Vector3.up, 180);
         
         _animator.Play("Kiss");
+        // Stop this NPC's own walk, which would otherwise move it back to its spot and play Idle.
+        StopAllCoroutines();
+        isMoveing = false;
 
         if (Infected[currTime] == true)
             sender.Contract(false);
