@@ -40,8 +40,6 @@ public class Npc : MonoBehaviour
         _animator = gameObject.GetComponent<Animator>();
         _animator.Play("Idle");
         gameObject.tag = "Npc";
-
-        kissPeriod = rand.Next(1, 5);   
     }
 
 
