@@ -283,8 +283,6 @@ public class Npc : MonoBehaviour
                                         gameObject.transform.position.z);
 
         int distance = 200; //for every npc, the frame count for a movement is constant
-        float startTime = Time.time; //Keep track of when rerpresentation started
-        float journeyLenth = Vector3.Distance(initalPosi, endPos);
 
         _animator.Play("Walk");
 
@@ -317,7 +315,6 @@ public class Npc : MonoBehaviour
             //attempt to kiss!
             foreach(Npc X in _path[currTime].npcs)
             {
-                float distApart = Vector3.Distance(_locInNode[currTime], X._locInNode[currTime]);
                 // Only the first match is kissed, so there is at most one kiss per step.
                 if (_path[currTime] == X._path[currTime] && X != this && DTK[currTime] == true)
                 {

@@ -24,12 +24,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 
-        public static float Distance(Vector3 a, Vector3 b)
-        {
-            float dx = a.x - b.x, dy = a.y - b.y, dz = a.z - b.z;
-            return MathF.Sqrt(dx * dx + dy * dy + dz * dz);
-        }
-
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Math.Clamp(t, 0f, 1f);
@@ -130,11 +124,6 @@ namespace UnityEngine
 
     public class WaitForEndOfFrame { }
 
-    public static class Time
-    {
-        public static float time;
-    }
-
     public static class Random
     {
         private static readonly System.Random rand = new System.Random();
@@ -169,7 +158,6 @@ namespace UnityEngine
                 foreach (IEnumerator routine in b.coroutines.ToArray())
                     if (b.coroutines.Contains(routine) && !routine.MoveNext())
                         b.coroutines.Remove(routine);
-            Time.time += 1 / 60f;
         }
 
         private static void Call(MonoBehaviour b, string message)
