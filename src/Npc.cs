@@ -282,7 +282,7 @@ public class Npc : MonoBehaviour
                                         gameObject.transform.position.y,
                                         gameObject.transform.position.z);
 
-        int distance = 200; //for every npc, the frame count for a movement is constant
+        int frameCount = 200; //for every npc, the frame count for a movement is constant
 
         _animator.Play("Walk");
 
@@ -301,9 +301,9 @@ public class Npc : MonoBehaviour
 
 
         // Every move takes 200 frames whatever the distance, so longer moves look faster.
-        for (int i = 0; i < distance; i++)
+        for (int i = 0; i < frameCount; i++)
         {
-            float fracComplete = (float) i / (float) distance;
+            float fracComplete = (float) i / frameCount;
             gameObject.transform.position = Vector3.Lerp(initalPosi, endPos, fracComplete);
             yield return new WaitForEndOfFrame();
         }
